@@ -1,0 +1,9 @@
+using UnityEngine;
+
+public class QuitOnClick : MonoBehaviour
+{
+    public void Quit()
+    {
+        Application.Quit();
+    }
+}
