@@ -41,6 +41,7 @@ public class PhoneTests : Scenes, IDisposable
     [Fact]
     public void OrientationTurnsThePlayerFromTheCalibration()
     {
+        Send(">3,1");
         Send(">3,1,30,0,0");
         Send(">3,1,40,0,0");
         Until(() => player.transform.eulerAngles.z == 330);

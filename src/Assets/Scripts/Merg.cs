@@ -43,17 +43,17 @@ public class Merg : MonoBehaviour
        string[] parsedString = av.Split(',');
 
        string first = parsedString[0].Remove(0,1);
-       sensor = float.Parse(first);
+       if(!float.TryParse(first, out sensor)) return;
 
-       if(sensor == ORIENT)
+       if(sensor == ORIENT && parsedString.Length > 2 && float.TryParse(parsedString[2], out float orient))
        {
-         rotateX = float.Parse(parsedString[2]);
+         rotateX = orient;
          readyToRotate = true;
        }
 
-       if(sensor == LINEAR_ACC)
+       if(sensor == LINEAR_ACC && parsedString.Length > 3 && float.TryParse(parsedString[3], out float acc))
        {
-        shootX = float.Parse(parsedString[3]);
+        shootX = acc;
         readyToShoot = true;
        }
     }
