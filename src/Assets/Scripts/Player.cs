@@ -125,7 +125,7 @@ public class Player : MonoBehaviour
             }
             if (Input.GetButtonUp("W"))
             {
-                if (ChekWall(new Vector3(0, 1)))
+                if (CheckWall(new Vector3(0, 1)))
                 {
                     transform.position = transform.position + new Vector3(0, 1, 0);
                     state = 2;
@@ -138,7 +138,7 @@ public class Player : MonoBehaviour
             }
             else if (Input.GetButtonUp("S"))
             {
-                if (ChekWall(new Vector3(0, -1)))
+                if (CheckWall(new Vector3(0, -1)))
                 {
                     transform.position = transform.position + new Vector3(0, -1, 0);
                     state = 2;
@@ -157,7 +157,7 @@ public class Player : MonoBehaviour
             }
             else if (Input.GetButtonUp("D"))
             {
-                if (ChekWall(new Vector3(1, 0)))
+                if (CheckWall(new Vector3(1, 0)))
                 {
                     transform.position = transform.position + new Vector3(1, 0, 0);
                     state = 2;
@@ -169,7 +169,7 @@ public class Player : MonoBehaviour
             }
             else if (Input.GetButtonUp("A"))
             {
-                if (ChekWall(new Vector3(-1, 0)))
+                if (CheckWall(new Vector3(-1, 0)))
                 {
                     transform.position = transform.position + new Vector3(-1, 0, 0);
                     state = 2;
@@ -196,7 +196,7 @@ public class Player : MonoBehaviour
                 Debug.Log("helllll");
                 Vector2 direction = roundTheDirection();
 
-                if (ChekWall(direction))
+                if (CheckWall(direction))
                 {
                     transform.position = transform.position + new Vector3(direction.x, direction.y, 0);
                     state = 2;
@@ -278,7 +278,7 @@ public class Player : MonoBehaviour
 
     }
 
-    private bool ChekWall(Vector3 direction)
+    private bool CheckWall(Vector3 direction)
     {
         if (test == false)
         {
