@@ -38,9 +38,9 @@ public class Merg : MonoBehaviour
       spr = GetComponent<SpriteRenderer>();
       sp = new SerialPort("/dev/cu.Bluetooth-Incoming-Port", 9600);
     }
-    public void parseValues(string av)
+    public void parseValues(string message)
     {
-       string[] parsedString = av.Split(',');
+       string[] parsedString = message.Split(',');
 
        string first = parsedString[0].Remove(0,1);
        if(!float.TryParse(first, out sensor)) return;
@@ -82,7 +82,6 @@ public class Merg : MonoBehaviour
         {
            byte buffer;
            string parseString = string.Empty;
-           string value = string.Empty;
            buffer = (byte)sp.ReadByte();
            while (buffer != 255)
             {
@@ -90,8 +89,7 @@ public class Merg : MonoBehaviour
                buffer = (byte)sp.ReadByte();
                if (buffer == 62)
                {
-                  value = parseString;
-                  parseValues(value);
+                  parseValues(parseString);
                   parseString = string.Empty;
                }
             }
